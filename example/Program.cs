@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 
 string language = args.Length > 0 ? args[0] : "English";
 GameObject manager = new("BepInEx_Manager");
-manager.AddComponent<MagicWeaponsPlugin>();
+MagicWeaponsPlugin plugin = manager.AddComponent<MagicWeaponsPlugin>();
 
 Console.WriteLine($"Items ({language}):");
 foreach (Item item in Item.RegisteredItems)
@@ -20,7 +20,7 @@ foreach (var drop in item.DropsFrom)
   Console.WriteLine($"  {drop.Creature} drops {item.Prefab.name} at {drop.Chance * 100:0}% x{drop.Min}-{drop.Max}");
 Console.WriteLine("Registered prefabs: " + string.Join(", ", PrefabManager.RegisteredPrefabs.Select(prefab => prefab.name)));
 
-Console.WriteLine($"Watching {Path.Combine(BepInEx.Paths.ConfigPath, "SyneVik.MagicWeapons.cfg")}: edit it, then press Enter.");
+Console.WriteLine($"Watching {plugin.Config.ConfigFilePath}: edit it, then press Enter.");
 Console.ReadLine();
 PrintRecipes();
 Object.Destroy(manager);

@@ -105,8 +105,9 @@ namespace BepInEx.Configuration
         if (text.StartsWith('[') && text.EndsWith(']')) section = text[1..^1];
         else if (!text.StartsWith('#') && text.Split('=', 2) is [var key, var value])
         {
-          if (_entries.TryGetValue((section, key.Trim()), out ConfigEntryBase? entry)) entry.SetSerializedValue(value.Trim());
-          else _orphanedValues[(section, key.Trim())] = value.Trim();
+          (string, string) definition = (section, key.Trim());
+          if (_entries.TryGetValue(definition, out ConfigEntryBase? entry)) entry.SetSerializedValue(value.Trim());
+          else _orphanedValues[definition] = value.Trim();
         }
       }
     }

@@ -55,7 +55,7 @@ namespace UnityEngine
       AssetBundle bundle = new();
       using StreamReader reader = new(stream);
       while (reader.ReadLine() is { } line)
-        if (line.Trim().Length > 0) bundle._assetNames.Add(line.Trim());
+        if (line.Trim() is { Length: > 0 } assetName) bundle._assetNames.Add(assetName);
       return bundle;
     }
 
