@@ -22,7 +22,7 @@ public sealed class StartedPlugin
   {
     BepInEx.Paths.ConfigPath = Directory.CreateTempSubdirectory("MagicWeapons").FullName;
     ConfigFile = Path.Combine(BepInEx.Paths.ConfigPath, "SyneVik.MagicWeapons.cfg");
-    File.WriteAllText(ConfigFile, "[2 - Recipes]\nIsRecipeEnabled = Off\n");
+    File.WriteAllText(ConfigFile, "[2 - Recipes]\nmagic_ice_sword IsRecipeEnabled = Off\n");
     Console.SetOut(TextWriter.Synchronized(_console));
     Plugin = Manager.AddComponent<MagicWeaponsPlugin>();
     FileAtStart = File.ReadAllText(ConfigFile);
@@ -34,7 +34,7 @@ public sealed class StartedPlugin
   public string Log => _console.ToString();
 
   public void WriteRecipeSwitch(string value) =>
-    File.WriteAllText(ConfigFile, $"[1 - General]\nLock Configuration = On\n[2 - Recipes]\nIsRecipeEnabled = {value}\n");
+    File.WriteAllText(ConfigFile, $"[1 - General]\nLock Configuration = On\n[2 - Recipes]\nmagic_ice_sword IsRecipeEnabled = {value}\n");
 
   public static bool WaitUntil(Func<bool> condition)
   {
@@ -59,8 +59,8 @@ public class MagicWeaponsTests(StartedPlugin started) : IClassFixture<StartedPlu
     Assert.Contains("[1 - General]", started.FileAtStart);
     Assert.Contains("## If on, the configuration is locked and can be changed by server admins only. [Synced with Server]\nLock Configuration = On", started.FileAtStart);
     Assert.Contains("[2 - Recipes]", started.FileAtStart);
-    Assert.Contains("## Determines if the recipe is enabled for this prefab [Synced with Server]\nIsRecipeEnabled = Off", started.FileAtStart);
-    Assert.All(started.RecipesEnabledAtStart, Assert.False);
+    Assert.Contains("## Determines if the recipe is enabled for this prefab [Synced with Server]\nmagic_ice_sword IsRecipeEnabled = Off", started.FileAtStart);
+    Assert.Equal([false, .. Enumerable.Repeat(true, 11)], started.RecipesEnabledAtStart);
 
     var configSync = (ConfigSync)typeof(MagicWeaponsPlugin).GetField("ConfigSync", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
     Assert.Same(started.Plugin.Config.Bind("1 - General", "Lock Configuration", MagicWeaponsPlugin.Toggle.On), configSync.LockingConfigEntry);
@@ -105,12 +105,13 @@ public class MagicWeaponsTests(StartedPlugin started) : IClassFixture<StartedPlu
   }
 
   [Fact]
-  public void EditingTheConfigFileSwitchesEveryRecipe()
+  public void EditingTheConfigFileSwitchesThatRecipeAlone()
   {
-    started.WriteRecipeSwitch("Off");
-    Assert.True(StartedPlugin.WaitUntil(() => StartedPlugin.Recipes.All(recipe => !recipe.RecipeEnabled)));
     started.WriteRecipeSwitch("On");
     Assert.True(StartedPlugin.WaitUntil(() => StartedPlugin.Recipes.All(recipe => recipe.RecipeEnabled)));
+    started.WriteRecipeSwitch("Off");
+    Assert.True(StartedPlugin.WaitUntil(() => !Find("magic_ice_sword").RecipeEnabled));
+    Assert.Equal(11, StartedPlugin.Recipes.Count(recipe => recipe.RecipeEnabled));
     Assert.Contains("[Debug  :MagicWeapons] ReadConfigValues called", started.Log);
   }
 
@@ -143,6 +144,6 @@ public class MagicWeaponsTests(StartedPlugin started) : IClassFixture<StartedPlu
     ConfigEntryBase recipeSwitch = StartedPlugin.Recipes.First().RecipeIsActive!;
     recipeSwitch.BoxedValue = MagicWeaponsPlugin.Toggle.Off;
     Object.Destroy(started.Manager);
-    Assert.Contains("IsRecipeEnabled = Off", File.ReadAllText(started.ConfigFile));
+    Assert.Contains("magic_ice_sword IsRecipeEnabled = Off", File.ReadAllText(started.ConfigFile));
   }
 }

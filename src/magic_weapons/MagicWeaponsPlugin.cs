@@ -155,7 +155,7 @@ public void Awake()
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_ice_sword IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicIceSword.RecipeIsActive = _recipeIsActiveConfig;
     // END MagicIceSword
@@ -184,7 +184,7 @@ public void Awake()
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_wind_axe_1H IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicWindAxe.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicWindAxe
@@ -213,7 +213,7 @@ public void Awake()
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_fire_axe_1H_01 IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicFireAxe.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicFireAxe
@@ -241,7 +241,7 @@ public void Awake()
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_water_axe_1H_01 IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicWaterAxe.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicWaterAxe
@@ -270,7 +270,7 @@ public void Awake()
 
 // Config entry registration
 
-_recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+_recipeIsActiveConfig = config("2 - Recipes", "magic_darkness_scythe IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
 MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 // End MagicDarknessScythe
@@ -297,7 +297,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "normal_scythe IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicNormalScythe.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicNormalScythe
@@ -324,7 +324,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_earth_hammer_1H IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicEarthHammer.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicEarthHammer
@@ -351,7 +351,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_moon_sword IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicMoonSword.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicMoonSword
@@ -379,7 +379,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_dagger_01 IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicDaggerSurtlingCore.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicDaggerSurtlingCore
@@ -409,7 +409,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_spear_1H_01 IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         MagicLightningSpear.RecipeIsActive = _recipeIsActiveConfig;
     // End MagicLightningSpear
@@ -440,7 +440,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_green_staff IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         NaturesLament.RecipeIsActive = _recipeIsActiveConfig; 
     // End NaturesLament
@@ -471,7 +471,7 @@ MagicDarknessScythe.RecipeIsActive = _recipeIsActiveConfig;
 
         // Config entry registration
 
-        _recipeIsActiveConfig = config("2 - Recipes", "IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
+        _recipeIsActiveConfig = config("2 - Recipes", "magic_lightning_wand IsRecipeEnabled", Toggle.On, "Determines if the recipe is enabled for this prefab");
 
         RansFury.RecipeIsActive = _recipeIsActiveConfig; 
     // End RansFury                   
