@@ -485,8 +485,7 @@ PrefabManager.RegisterPrefab("magicweapons", "fx_poison_staff_explosion1", "asse
 PrefabManager.RegisterPrefab("magicweapons", "vfx_waterhit", "assets");
 PrefabManager.RegisterPrefab("magicweapons", "vfx_firehit", "assets");
 
- Assembly assembly = Assembly.GetExecutingAssembly();
- _harmony.PatchAll(assembly);
+ _harmony.PatchAll(Assembly.GetExecutingAssembly());
  SetupWatcher();
 }
         private void OnDestroy()
