@@ -141,6 +141,7 @@ public class MagicWeaponsTests(StartedPlugin started) : IClassFixture<StartedPlu
   [Fact]
   public void DestroyingThePluginSavesAValueChangedInMemory()
   {
+    File.Delete(started.ConfigFile);
     ConfigEntryBase recipeSwitch = StartedPlugin.Recipes.First().RecipeIsActive!;
     recipeSwitch.BoxedValue = MagicWeaponsPlugin.Toggle.Off;
     Object.Destroy(started.Manager);
